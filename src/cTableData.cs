@@ -46,20 +46,16 @@ namespace csTable
             DataTable dt = ado.GetDataSet("Select * from kOvertimeParameter").Tables[0];
             if (dt.Rows.Count == 0)
             {
-                // An AutoExtend of -1 is true when converted later, but the fields below set false
-                // on this first run, so the first run and later loads can differ.
                 string strSql = "Insert into kOvertimeParameter(AutoExtend,ExtendStart,SpanMinutes1,ToDays1,MinMinutes,AutoHoliday,SpanMinutes2,ToDays2,MaxDays,LaterHours1,LaterHours2) ";
                 strSql += " Values(-1,30,0,0,30,0,240,0.5,1,60,60)";
                 ado.UpdateRecordset(strSql);
 
-                _AutoExtend = false;
+                _AutoExtend = true;
                 _ExtendStart = 30;
                 _SpanMinutes1 = 0;
                 _ToDays1 = 0.0M;
                 _MinMinutes = 30;
-                // The inserted AutoHoliday is 0, which converts to false on later loads, while
-                // this first run sets true.
-                _AutoHoliday = true;
+                _AutoHoliday = false;
                 _SpanMinutes2 = 240;
                 _ToDays2 = 0.5M;
                 _MaxDays = 1.0M;
@@ -188,10 +184,6 @@ namespace csTable
         //第二時段時數
         private bool _IsDefaultClass;
         public bool IsDefaultClass { get { return _IsDefaultClass; } }
-        /// <summary>
-        /// PointTime keeps values left over from an earlier LoadData call wherever the new class
-        /// marks that point "×".
-        /// </summary>
         private System.DateTime[] _PointTime = new DateTime[4];
         private string _EndTime;
         public string EndTime { get { return _EndTime; } }
@@ -216,9 +208,8 @@ namespace csTable
         public void LoadData(string xClass,System.DateTime xDate,int LaterAbsent,DataTable dtClass)
         {
             ADODAL.ADOFactory ado = new ADODAL.ADOFactory();
-            // xClass goes into the filter expression as is, so a quote in the symbol breaks the
-            // Select.
-            DataRow[] rows = dtClass.Select("Symbolic = '" + xClass + "'");
+            _PointTime = new DateTime[4];
+            DataRow[] rows = dtClass.Select("Symbolic = '" + xClass.Replace("'", "''") + "'");
             if (rows.Length > 0)
             {
                 _Symbolic = rows[0]["Symbolic"].ToString();
@@ -363,7 +354,7 @@ namespace csTable
                 if (rows.Length > 0)
                 {
                     // A scheduled class that is not in dtClass becomes "×", the same as a day off.
-                    if (dtClass.Select("Symbolic = '" + rows[0]["Class"].ToString() + "'").Length > 0)
+                    if (dtClass.Select("Symbolic = '" + rows[0]["Class"].ToString().Replace("'", "''") + "'").Length > 0)
                         _ArrayClass[index] = rows[0]["Class"].ToString();
                     else
                         _ArrayClass[index] = "×";
