@@ -350,7 +350,7 @@ namespace csTable
             for (System.DateTime TmpDate = StartDate; TmpDate <= EndDate; TmpDate = TmpDate.AddDays(1))
             {
                 int index = TmpDate.Subtract(StartDate).Days;
-                System.Data.DataRow[] rows = dt.Select("MyDate = '#" + TmpDate.ToString("yyyy-MM-dd") + "#'");
+                System.Data.DataRow[] rows = dt.Select("MyDate = #" + TmpDate.ToString("yyyy-MM-dd") + "#");
                 if (rows.Length > 0)
                 {
                     // A scheduled class that is not in dtClass becomes "×", the same as a day off.
