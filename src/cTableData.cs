@@ -193,11 +193,11 @@ namespace csTable
         //當日總計時數
         private int _TotalTime;
         public int TotalTime { get { return _TotalTime; } }
+        //當日總計分鐘數
         private string _CenterTime1 = "";
         public string CenterTime1 { get { return _CenterTime1; } }
         private string _CenterTime2 = "";
         public string CenterTime2 { get { return _CenterTime2; } }
-        //當日總計分鐘數
         private int _SignTimes;
         public int SignTimes { get { return _SignTimes; } }
         public System.DateTime[] PointTime { get { return _PointTime; } }
@@ -207,7 +207,6 @@ namespace csTable
 
         public void LoadData(string xClass,System.DateTime xDate,int LaterAbsent,DataTable dtClass)
         {
-            ADODAL.ADOFactory ado = new ADODAL.ADOFactory();
             _PointTime = new DateTime[4];
             DataRow[] rows = dtClass.Select("Symbolic = '" + xClass.Replace("'", "''") + "'");
             if (rows.Length > 0)
@@ -272,7 +271,7 @@ namespace csTable
                     // after the one before it.
                     _T2End = Convert.ToDateTime(_T2Start).ToString("yyyy-MM-dd ") + _T2End;
                     if (_T2Start.CompareTo(_T2End) > 0)
-                        _T2End = Convert.ToDateTime(_T2End).AddDays(1).ToString("yyyy-MM-dd HH:mm"); ;
+                        _T2End = Convert.ToDateTime(_T2End).AddDays(1).ToString("yyyy-MM-dd HH:mm");
                     _EndTime = _T2End;
                     _CenterTime2 = Convert.ToDateTime(_T2Start).AddMinutes(LaterAbsent).ToString("yyyy-MM-dd HH:mm");
                     _PointTime[3] = Convert.ToDateTime(_EndTime);
