@@ -368,7 +368,7 @@ namespace csTable
                         // holiday check is made.
                         _ArrayClass[index] = WeekClass.Substring((int)TmpDate.DayOfWeek, 1);
                     }
-                    else if (TmpDate.DayOfWeek == DayOfWeek.Saturday || (int)TmpDate.DayOfWeek == 0)
+                    else if (TmpDate.DayOfWeek == DayOfWeek.Saturday || TmpDate.DayOfWeek == DayOfWeek.Sunday)
                     {
                         // A weekend is a day off unless dtHoliday marks that date with IsHoliday =
                         // 0 as a working day.
